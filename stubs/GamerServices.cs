@@ -136,11 +136,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             ConsoleAsyncResult answered = openBox;
             AsyncCallback callback = openBoxCallback;
             CloseWithoutCallback();
-            answered.Complete(button);
-            if (callback != null)
-            {
-                callback(answered);
-            }
+            answered.Complete(button, callback);
         }
 
         internal static void CloseWithoutCallback()
@@ -280,11 +276,25 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public object Result { get; private set; }
 
-        public void Complete(object result)
+        /// <summary>
+        /// Gives the result, then runs the callback if there is one.
+        /// </summary>
+        public void Complete(object result, AsyncCallback callback)
         {
             Result = result;
             IsCompleted = true;
             done.Set();
+            if (callback != null)
+            {
+                callback(this);
+            }
+        }
+
+        public static ConsoleAsyncResult Completed(object result, AsyncCallback callback, object state)
+        {
+            ConsoleAsyncResult completed = new ConsoleAsyncResult(state);
+            completed.Complete(result, callback);
+            return completed;
         }
     }
 }

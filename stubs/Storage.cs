@@ -35,13 +35,7 @@ namespace Microsoft.Xna.Framework.Storage
                 "StorageDevice");
             Directory.CreateDirectory(folder);
 
-            ConsoleAsyncResult result = new ConsoleAsyncResult(state);
-            result.Complete(new StorageDevice(folder));
-            if (callback != null)
-            {
-                callback(result);
-            }
-            return result;
+            return ConsoleAsyncResult.Completed(new StorageDevice(folder), callback, state);
         }
 
         public static StorageDevice EndShowSelector(IAsyncResult result)
@@ -59,13 +53,7 @@ namespace Microsoft.Xna.Framework.Storage
             string containerFolder = Path.Combine(folder, displayName.Replace('\\', Path.DirectorySeparatorChar));
             Directory.CreateDirectory(containerFolder);
 
-            ConsoleAsyncResult result = new ConsoleAsyncResult(state);
-            result.Complete(new StorageContainer(containerFolder));
-            if (callback != null)
-            {
-                callback(result);
-            }
-            return result;
+            return ConsoleAsyncResult.Completed(new StorageContainer(containerFolder), callback, state);
         }
 
         public StorageContainer EndOpenContainer(IAsyncResult result)
