@@ -230,6 +230,7 @@ namespace Distortion_King.Tests
                 session.SignIn(ControllerType.Guitar);
                 session.Press(Buttons.B, Buttons.B);
                 session.Frame(2);
+                Assert.IsType<MainMenu>(GameSession.Field(session.Game, "currentMenu"));
                 Assert.False(session.Exited);
 
                 session.Press(Buttons.B, Buttons.A);
