@@ -159,7 +159,7 @@ namespace Distortion_King.Tests
         }
 
         [Fact]
-        public void ListenToSongs_PlaysTheNextSongWhenOneEnds()
+        public void ListenToSongs_PlaysTheNextSongWhenOneEndsAndPauses()
         {
             using (GameSession session = new GameSession())
             {
@@ -170,6 +170,8 @@ namespace Distortion_King.Tests
                 Assert.True(session.RunUntil(() => session.Game.currentSong == Song.Revenge, 25));
                 Cue playing = (Cue)GameSession.Field(GameSession.Field(session.Game, "currentMenu"), "currentCue");
                 Assert.True(playing.IsPlaying);
+                session.Press(Buttons.A);
+                Assert.True(playing.IsPaused);
             }
         }
 
