@@ -68,6 +68,10 @@ namespace Distortion_King.Tests
                 session.Press(Buttons.A);
                 Assert.Equal(Song.BreakingDown, session.Game.currentSong);
                 Assert.Equal(20 * 11, session.Game.HighestPossibleScore);
+                session.RunFor(3.5);
+                Cue preview = (Cue)GameSession.Field(GameSession.Field(session.Game, "currentMenu"), "clipCue");
+                Assert.Equal("BreakingDownClip", preview.Name);
+                Assert.True(preview.IsPlaying);
 
                 session.Press(Buttons.A, Buttons.DPadDown, Buttons.A);
                 Assert.Equal(Song.Revenge, session.Game.currentSong);
