@@ -31,8 +31,10 @@ namespace Microsoft.Xna.Framework.Storage
         /// </summary>
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                "StorageDevice");
+            // Create: without it a missing local data folder gives "" and the device would land in
+            // the working folder.
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                Environment.SpecialFolderOption.Create), "StorageDevice");
             Directory.CreateDirectory(folder);
 
             return ConsoleAsyncResult.Completed(new StorageDevice(folder), callback, state);
