@@ -148,14 +148,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class Gamer
     {
-        private static readonly List<SignedInGamer> signedIn = new List<SignedInGamer>();
+        internal static readonly List<SignedInGamer> SignedInList = new List<SignedInGamer>();
 
-        public static SignedInGamerCollection SignedInGamers { get; } = new SignedInGamerCollection(signedIn);
-
-        internal static List<SignedInGamer> SignedInList
-        {
-            get { return signedIn; }
-        }
+        public static SignedInGamerCollection SignedInGamers { get; } = new SignedInGamerCollection(SignedInList);
     }
 
     public class SignedInGamerCollection : ReadOnlyCollection<SignedInGamer>

@@ -57,12 +57,12 @@ namespace Distortion_King.Tests
 
         public bool Ready
         {
-            get { return (bool)typeof(Game1).GetField("GameIsReady", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+            get { return (bool)StaticField("GameIsReady").GetValue(null); }
         }
 
         public Game Game
         {
-            get { return (Game)typeof(Game1).GetField("game", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+            get { return (Game)StaticField("game").GetValue(null); }
         }
 
         public Play Play
@@ -80,9 +80,14 @@ namespace Distortion_King.Tests
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        private static FieldInfo StaticField(string name)
+        {
+            return typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Static);
+        }
+
         private static void SetStatic(string name, object value)
         {
-            typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+            StaticField(name).SetValue(null, value);
         }
 
         public void Frame(int count = 1)
