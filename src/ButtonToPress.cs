@@ -31,11 +31,11 @@ namespace Distortion_King
         /// </summary>
         public Rectangle GetArea(int millisecond, int moveInterval, int FramesPerSecond)
         {
-            float currentSecond = 1f / (float)(FramesPerSecond);
+            float currentSecond = millisecond / 1000f;
 
-            // The millisecond value is multiplied by 1/FramesPerSecond and truncated; for example,
-            // 500 at 60 gives 8 ticks, so a moveInterval of 3 moves the button down 24 pixels.
-            int ticks = (int)(millisecond * currentSecond);
+            // The elapsed seconds are multiplied by FramesPerSecond and truncated; for example,
+            // 500 at 60 gives 30 ticks, so a moveInterval of 3 moves the button down 90 pixels.
+            int ticks = (int)(currentSecond * FramesPerSecond);
 
             int yVector = ticks * moveInterval;
             yVector += this.area.Y;

@@ -34,7 +34,7 @@ namespace Distortion_King
 
             /// <summary>
             /// Game logic assumes this many updates per second. At 40, one frame is 25 ms, which
-            /// matches the .025 factor in GetButtonsToPress.
+            /// matches the 25 ms frame in GetButtonsToPress.
             /// </summary>
             public const int FramesPerSecond = 40;
 
@@ -388,7 +388,7 @@ namespace Distortion_King
             {
                 List<ButtonToPress> buttons = new List<ButtonToPress>();
 
-                float millisecondsInterval = .025f;
+                float millisecondsInterval = 25f;
                 int totalMovement;
 
                 int msTime;
@@ -398,9 +398,9 @@ namespace Distortion_King
                 {
                     baseArea = GetButtonStartingPoint(button.button);
 
-                    // Milliseconds are turned into frames at 25 ms each. For example, 2000 ms ×
-                    // .025 gives 80 frames.
-                    msTime = (int)((float)button.millisecond * millisecondsInterval);
+                    // Milliseconds are turned into frames at 25 ms each. For example, 2000 ms /
+                    // 25 gives 80 frames.
+                    msTime = (int)((float)button.millisecond / millisecondsInterval);
 
                     // Frames multiplied by the pixels moved per frame. For example, 80 frames × 10
                     // on Easy gives a note that starts 800 px above its lane.

@@ -464,18 +464,17 @@ namespace Distortion_King
         /// <summary>
         /// Resets to the pre-sign-in state: the gamer and device are dropped and the start press is
         /// re-armed. An empty text, as used by selectADifferentProfile, shows no box. Presence is
-        /// updated before signedInGamer is nulled? No: signedInGamer is nulled first, so
-        /// updatePresenceMode here has no profile to change.
+        /// updated before signedInGamer is nulled, so the leaving profile's mode is changed.
         /// </summary>
         static void AnExceptionHasOccured(string ExceptionText)
         {
             game.AnExceptionHasOccured();
             exceptionText = ExceptionText;
             Game1.GameIsReady = false;
+            updatePresenceMode(GamerPresenceMode.SurvivalMode);
             signedInGamer = null;
             device = null;
             startButtonHasBeenPressed = false;
-            updatePresenceMode(GamerPresenceMode.SurvivalMode);
         }
 
         public static DKData DeserializeSong(string name)
@@ -506,7 +505,7 @@ namespace Distortion_King
             {
                 // The selector waits until the Guide is closed. The flag is cleared even when
                 // GuideAlreadyVisibleException is caught, so a selector that fails to open is not
-                // retried unless Start is pressed again.
+                // retried unless Start is pressed again, which the catch re-arms.
                 if (waitingToShowStorageDevices && !Guide.IsVisible)
                 {
                     try
@@ -515,6 +514,7 @@ namespace Distortion_King
                     }
                     catch (GuideAlreadyVisibleException)
                     {
+                        startButtonHasBeenPressed = false;
                     }
                     waitingToShowStorageDevices = false;
                 }

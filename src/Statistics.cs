@@ -178,10 +178,8 @@ namespace Distortion_King
         {
             if (dateTime != DateTime.MaxValue)
             {
-                // TimeSpan.Milliseconds is only the 0-999 millisecond component, not the whole
-                // elapsed time, so a check that falls exactly on a full second can read a small
-                // value.
-                if ((DateTime.Now - dateTime).Milliseconds >= waitTimeToUnPause)
+                // The whole elapsed time is compared, so a late update still resumes.
+                if ((DateTime.Now - dateTime).TotalMilliseconds >= waitTimeToUnPause)
                 {
                     // Cleared first so the resume callback fires only once per request.
                     dateTime = DateTime.MaxValue;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
@@ -97,6 +98,13 @@ namespace Distortion_King.Tests
                 session.SignIn(ControllerType.StandardXbox360);
                 session.StartSong();
                 DKData chart = Game1.DeserializeSong("BreakingDownEasy");
+
+                // At 40 frames a second and 10 px a frame on Easy, the note at 2000 ms starts 800
+                // px above its lane and has come down 200 px by 500 ms.
+                ButtonToPress first = ((List<ButtonToPress>)GameSession.Field(session.Play, "buttonsToPress"))[0];
+                int lane = ((TextureToDraw[])GameSession.Field(session.Play, "emptyButtons"))[0].Area.Y;
+                Assert.Equal(lane - 800, first.GetArea(0, 10, Game.FramesPerSecond).Y);
+                Assert.Equal(lane - 600, first.GetArea(500, 10, Game.FramesPerSecond).Y);
 
                 session.PlayNote(chart.buttons[0], chart.buttons[0].button);
                 session.PlayNote(chart.buttons[1], chart.buttons[1].button);
