@@ -64,7 +64,7 @@ namespace Distortion_King
         {
             float XPercentage = .09f;
 
-            int y = (int)game.Boundries.Bottom;
+            int y = game.Boundries.Bottom;
             int x = (int)(game.Boundries.Width * XPercentage);
 
             this.menuNameLocation = new Vector2(x, y);

@@ -400,7 +400,7 @@ namespace Distortion_King
 
                     // Milliseconds are turned into frames at 25 ms each. For example, 2000 ms /
                     // 25 gives 80 frames.
-                    msTime = (int)((float)button.millisecond / millisecondsInterval);
+                    msTime = (int)(button.millisecond / millisecondsInterval);
 
                     // Frames multiplied by the pixels moved per frame. For example, 80 frames × 10
                     // on Easy gives a note that starts 800 px above its lane.

@@ -239,11 +239,11 @@ namespace Distortion_King
             // The leftover neck width is split into 6 gaps: one on each side plus four between the
             // 5 buttons. For example, a 448 px neck with 56 px buttons leaves 168 px, which gives
             // 28 px per gap.
-            int distanceBetweenButtons = (int)(((float)extraSpace / 6F) + .5F);
+            int distanceBetweenButtons = (int)((extraSpace / 6F) + .5F);
             int x = neckXStart + distanceBetweenButtons;
             // The bottom of each button sits half a button height above the bottom of the screen.
             // With a 720 px screen and 56 px buttons, y = 720 − 28 − 56 = 636.
-            int y = (int)(((float)boundries.Height - ((float)picsBoundries.Height / 2F)) - (float)picsBoundries.Height + .5F);
+            int y = (int)((boundries.Height - (picsBoundries.Height / 2F)) - picsBoundries.Height + .5F);
 
             for (int i = 0; i < guitarEmptyButtons.Length; i++)
             {
@@ -259,8 +259,8 @@ namespace Distortion_King
             // The neck is centred horizontally and runs the full screen height; 0.35 of 1280 px
             // gives a 448 px neck starting at x = 416.
             int widthOfNeck = (int)((boundries.Width * percentage) + .5F);
-            int middlePointOfNeck = (int)(((float)widthOfNeck / 2F) + .5F);
-            int middlePointOfScreen = (int)(((float)boundries.Width / 2F) + .5F);
+            int middlePointOfNeck = (int)((widthOfNeck / 2F) + .5F);
+            int middlePointOfScreen = (int)((boundries.Width / 2F) + .5F);
             int xStartOfNeck = middlePointOfScreen - middlePointOfNeck;
 
             Rectangle neckArea = new Rectangle(xStartOfNeck, 0, widthOfNeck, boundries.Height);
@@ -277,8 +277,8 @@ namespace Distortion_King
             // centred over its own button.
             stringsBoundries.Height = emptyGuitarButtons[0].Area.Y;
 
-            int middleOfButton = (int)((float)emptyGuitarButtons[0].Area.Width / 2.0F + .5F);
-            int middleOfString = (int)((float)stringsBoundries.Width / 2.0F + .5F);
+            int middleOfButton = (int)(emptyGuitarButtons[0].Area.Width / 2.0F + .5F);
+            int middleOfString = (int)(stringsBoundries.Width / 2.0F + .5F);
 
             for (int i = 0; i < 5; i++)
             {
@@ -296,7 +296,7 @@ namespace Distortion_King
         /// </summary>
         public static Rectangle ResizePicture(float percentage, Rectangle boundries, Texture2D picture)
         {
-            float height2WidthRatio = (float)picture.Height / (float)picture.Width;
+            float height2WidthRatio = (float)picture.Height / picture.Width;
             int width = (int)((percentage * boundries.Width)  + .5F);
             int height = (int)((width * height2WidthRatio) + .5F);
 

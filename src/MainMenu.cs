@@ -187,7 +187,7 @@ namespace Distortion_King
                 // and the needle 90 past its left edge, 90/500 = 18%, which is at or below 20 and
                 // so counts as about to fail.
                 int areaMove = needleArea.X - scoreBoxArea.X;
-                float percentTest = (float)areaMove / (float)scoreBoxArea.Width;
+                float percentTest = (float)areaMove / scoreBoxArea.Width;
                 int percentScore = (int)(percentTest * 100);
                 const int failTest = 20;
 

@@ -309,7 +309,7 @@ namespace Distortion_King
             // With no notes judged yet this is 0/0, which gives NaN as a float, and the int cast
             // of NaN is not a reliable value; the check below only clamps negatives. Example: 45
             // of 60 gives 0.75, which is 75.
-            float percentage = (float)notesHit / (float)notesThusFar;
+            float percentage = (float)notesHit / notesThusFar;
             int tempScore = (int)(percentage * 100.0f);
             if (tempScore < 0)
             {
@@ -387,7 +387,7 @@ namespace Distortion_King
             // Integer truncation means 100 only appears once millisecond reaches songLength.
             // Example: 179990 of 180000 is 99.99, which gives 99. A songLength of 0 divides by
             // zero as a float.
-            float percentage = ((float)millisecond / (float)songLength);
+            float percentage = ((float)millisecond / songLength);
             return (int)(percentage * 100);
         }
         /// <summary>
