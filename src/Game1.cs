@@ -425,12 +425,11 @@ namespace Distortion_King
             {
                 IAsyncResult result = device.BeginOpenContainer("Distortion_King\\HighScores\\", null, null);
                 result.AsyncWaitHandle.WaitOne();
-                string songDifficulty = currentSongCurrentDifficulty;
 
                 using (StorageContainer container = device.EndOpenContainer(result))
                 {
                     result.AsyncWaitHandle.Close();
-                    using (Stream file = container.CreateFile(songDifficulty))
+                    using (Stream file = container.CreateFile(currentSongCurrentDifficulty))
                     {
                         BinaryWriter writer = new BinaryWriter(file);
 
@@ -646,7 +645,6 @@ namespace Distortion_King
 
             try
             {
-                int lengthOfMessage = message.Length;
                 Guide.BeginShowMessageBox(messageBoxTitle, message, buttonTexts, 0, MessageBoxIcon.Warning, null, null);
             }
             catch (GuideAlreadyVisibleException)

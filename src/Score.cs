@@ -72,10 +72,6 @@ namespace Distortion_King
         }
         private void InitializeFontVector()
         {
-            // This measured size is not used; the text position comes only from fixed fractions of
-            // the panel.
-            Vector2 size = scoreFont.MeasureString("BLahh");
-
             float percentHeight = 0.4f;
             int y = graphicArea.Y + (int)(percentHeight * graphicArea.Height);
 
