@@ -447,7 +447,7 @@ namespace Distortion_King
         {
             DKData deserialize = DeserializeSong(song.ToString() + difficulty);
             // Each note is worth 20 points, so a chart of 150 buttons has a maximum of 3000.
-            int highestPossible = deserialize.buttons.Count * 20;
+            int highestPossible = deserialize.buttons.Count * Score.increaseInterval;
 
             return highestPossible;
         }

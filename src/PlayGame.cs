@@ -169,8 +169,8 @@ namespace Distortion_King
 
         private void CheckClipCue()
         {
-            // 0 is Selection.SongSelect, so the preview plays only while the song row is selected.
-            if ((int)this.currrentSelection == 0)
+            // The preview plays only while the song row is selected.
+            if (this.currrentSelection == Selection.SongSelect)
             {
                 if (!clipCue.IsPlaying)
                 {
@@ -353,8 +353,7 @@ namespace Distortion_King
         }
 
         /// <summary>
-        /// Order matters: CheckClipCue compares against 0, and ChangeSelection wraps between 0 and
-        /// 2.
+        /// Order matters: ChangeSelection wraps between 0 and 2.
         /// </summary>
         private enum Selection { SongSelect, DifficultySelect, PlayGame };
 

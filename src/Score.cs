@@ -14,10 +14,10 @@ namespace Distortion_King
     public class Score
     {
         /// <summary>
-        /// Points per hit; this must match GetCurrentScore in Statistics so the end screen agrees
-        /// with this panel.
+        /// Points per hit; GetCurrentScore in Statistics and GetHighestPossibleScore in Game1 use it
+        /// too, so the end screen and the song menu agree with this panel.
         /// </summary>
-        const int increaseInterval = 20;
+        public const int increaseInterval = 20;
 
         SpriteFont scoreFont;
         Vector2 fontVector;

@@ -539,11 +539,12 @@ namespace Distortion_King
             #endregion
         }
         /// <summary>
-        /// Twenty points per hit note, the same step Score.Increase uses, so the two totals agree.
+        /// Score.increaseInterval points per hit note, the same step Score.Increase uses, so the
+        /// two totals agree.
         /// </summary>
         private int GetCurrentScore()
         {
-            return notesHit * 20;
+            return notesHit * Score.increaseInterval;
         }
         private string GetSongNameAndDifficulty()
         {
