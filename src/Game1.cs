@@ -204,13 +204,13 @@ namespace Distortion_King
             musicCategory = audio.GetCategory("musicCategory");
 
             Texture2D redStrings = Content.Load<Texture2D>(@"Graphics\GamePlay\horizontalLine");
-            TextureToDraw guitarNeck1 = GetGuitarNeck(.35F, boundries, redStrings);
-            TextureToDraw[] guitarButtons1 = GetEmptyGuitarButtons(.0437F, boundries, guitarEmptyButtons, guitarNeck1);
-            TextureToDraw[] strings = GetStrings(.004F, boundries, redStrings, guitarButtons1);
+            TextureToDraw guitarNeck = GetGuitarNeck(.35F, boundries, redStrings);
+            TextureToDraw[] emptyGuitarButtons = GetEmptyGuitarButtons(.0437F, boundries, guitarEmptyButtons, guitarNeck);
+            TextureToDraw[] strings = GetStrings(.004F, boundries, redStrings, emptyGuitarButtons);
 
             Texture2D logo = Content.Load<Texture2D>(@"Graphics\Menus\CybeRoLogoFinal");
             Texture2D rockMeter = Content.Load<Texture2D>(@"Graphics\GamePlay\RockMeter");
-            Texture2D emptyRockMeter = Content.Load<Texture2D>(@"Graphics\Menus\option 3");
+            Texture2D menuBackGroundTexture = Content.Load<Texture2D>(@"Graphics\Menus\option 3");
             Texture2D scoreMeter = Content.Load<Texture2D>(@"Graphics\GamePlay\Score Meter01");  
             Texture2D zombies = Content.Load<Texture2D>(@"Graphics\GamePlay\Zombie crowdFinal3");
             Texture2D clockwiseWheel = Content.Load<Texture2D>(@"Graphics\Menus\vortex");
@@ -219,7 +219,7 @@ namespace Distortion_King
             Texture2D defaultImageInBackground = Content.Load<Texture2D>(@"Graphics\Menus\DK Logo2final copy");    
 
             game = new Game(boundries, ChangeColor, defaultFont, songListFont, defaultTextFont, EndGame,
-                guitarEmptyButtons, guitarButtons, selectorTexture, selectorArea, guitarNeck1, strings, guitarButtons1, logo, rockMeter,emptyRockMeter, zombies,scoreMeter,
+                guitarEmptyButtons, guitarButtons, selectorTexture, selectorArea, guitarNeck, strings, emptyGuitarButtons, logo, rockMeter,menuBackGroundTexture, zombies,scoreMeter,
                 clockwiseWheel, showMarketPlace, updatePresenceMode, unpressedButton, defaultImageInBackground, changeSongVolume, selectADifferentProfile);
 
             currentMenu = new StartUpScreen(logo, defaultFont, ChangeColor, boundries, ChangeToPressStart);
@@ -816,8 +816,8 @@ namespace Distortion_King
         private void ChangeToPressStart()
         {
             SpriteFont defaultFont = Content.Load<SpriteFont>(@"Fonts\MenuFont");
-            Texture2D emptyRockMeter = Content.Load<Texture2D>(@"Graphics\Menus\option 3");
-            currentMenu = new PressStartMenu(defaultFont, emptyRockMeter, ChangeColor, game.Boundries);
+            Texture2D menuBackGroundTexture = Content.Load<Texture2D>(@"Graphics\Menus\option 3");
+            currentMenu = new PressStartMenu(defaultFont, menuBackGroundTexture, ChangeColor, game.Boundries);
 
         }
 

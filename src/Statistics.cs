@@ -35,7 +35,7 @@ namespace Distortion_King
         private const int waitTimeToUnPause = 530;
 
         Game.ReturnToMenus returnToMenusCallBack;
-        Game.PauseGame game_PauseGame;
+        Game.PauseGame pauseGameCallBack;
         Game.RestartSong restartSongCallBack;
         Play.ResumeGame resumeGameCallBack;
         Game.SaveHighScore saveHighScoreCallBack;
@@ -85,7 +85,7 @@ namespace Distortion_King
 
         public Statistics(SpriteFont font, Rectangle boundries, int songLength, Texture2D texture, Texture2D pointer, Rectangle pointerArea, Game.ReturnToMenus returnToMenusCallBack,
             Game.RestartSong restartSong, Play.ResumeGame resumeGameCallBack, Game.SaveHighScore saveHighScoreCallBack, int highScore, Song currentSong, Difficulty currentDifficulty,
-            Game1.ChangeSongVolume changeSongVolume, Game.PauseGame game_PauseGame)
+            Game1.ChangeSongVolume changeSongVolume, Game.PauseGame pauseGameCallBack)
         {
             this.font = font;
 
@@ -108,7 +108,7 @@ namespace Distortion_King
             this.currentDifficulty = currentDifficulty;
 
             this.changeSongVolume = changeSongVolume;
-            this.game_PauseGame = game_PauseGame;
+            this.pauseGameCallBack = pauseGameCallBack;
 
             // The panel rectangle must exist before the layout vectors, because InitializeVectors
             // reads textureArea.
@@ -154,7 +154,7 @@ namespace Distortion_King
                 {
                     if (ButtonTest.ControllerPassed(oldPad1, pad1, Buttons.Start))
                     {
-                        game_PauseGame();
+                        pauseGameCallBack();
                     }
                 }
 
