@@ -120,11 +120,11 @@ namespace Distortion_King
                     case Selection.SongSelect:
                         // Cycles through five songs, wrapping 4 back to 0; this assumes Song has
                         // exactly five values numbered from 0.
-                        int temp = (int)game.currentSong;
-                        temp += 1;
-                        if (temp > 4)
-                            temp = 0;
-                        game.ChangeCurrentSong((Song)temp);
+                        int nextSong = (int)game.currentSong;
+                        nextSong += 1;
+                        if (nextSong > 4)
+                            nextSong = 0;
+                        game.ChangeCurrentSong((Song)nextSong);
                         game.UpdateHighestPossibleScore();
                         // The old preview is stopped so the following CheckClipCue sees it not
                         // playing and starts the clip for the new song.
@@ -134,11 +134,11 @@ namespace Distortion_King
                     case Selection.DifficultySelect:
                         // Cycles Easy, Medium and Hard (0 to 2), wrapping Hard back to Easy; the
                         // best possible score depends on difficulty, so it is recalculated.
-                        int temp2 = (int)game.currentDifficulty;
-                        temp2 += 1;
-                        if (temp2 > 2)
-                            temp2 = 0;
-                        game.currentDifficulty = (Difficulty)temp2;
+                        int nextDifficulty = (int)game.currentDifficulty;
+                        nextDifficulty += 1;
+                        if (nextDifficulty > 2)
+                            nextDifficulty = 0;
+                        game.currentDifficulty = (Difficulty)nextDifficulty;
                         game.UpdateHighestPossibleScore();
                         break;
                     default:
@@ -274,22 +274,22 @@ namespace Distortion_King
 
         private void ChangeSelection(GamePadState pad1)
         {
-            int temp = (int)currrentSelection;
+            int selection = (int)currrentSelection;
             // Up is taken from the current pad state (d-pad held or stick above centre); anything
             // else counts as down. The three rows wrap at both ends.
             if (pad1.DPad.Up == ButtonState.Pressed || pad1.ThumbSticks.Left.Y > 0)
             {
-                temp = ((int)currrentSelection) - 1;
-                if (temp < 0)
-                    temp = 2;
+                selection = ((int)currrentSelection) - 1;
+                if (selection < 0)
+                    selection = 2;
             }
             else
             {
-                temp = ((int)currrentSelection) + 1;
-                if (temp > 2)
-                    temp = 0;
+                selection = ((int)currrentSelection) + 1;
+                if (selection > 2)
+                    selection = 0;
             }
-            currrentSelection = (Selection)temp;
+            currrentSelection = (Selection)selection;
         }
 
         public void IGoThroughExit()
@@ -474,11 +474,11 @@ namespace Distortion_King
                 {
                     this.currentCue.Stop(AudioStopOptions.Immediate);
                     //change song
-                    int temp = (int)game.currentSong;
-                    temp++;
-                    if (temp > 4)
-                        temp = 0;
-                    game.ChangeCurrentSong((Song)temp);
+                    int nextSong = (int)game.currentSong;
+                    nextSong++;
+                    if (nextSong > 4)
+                        nextSong = 0;
+                    game.ChangeCurrentSong((Song)nextSong);
                     this.currentCue = Game1.GetSongCue(game.currentSong);
                     // If playback was running, the new track starts at once; a locked track in
                     // trial mode stops playback instead.
@@ -501,11 +501,11 @@ namespace Distortion_King
                     // still holds the finished cue here.
                     if (currentCue.IsStopped && playing)
                     {
-                        int temp = (int)game.currentSong;
-                        temp += 1;
-                        if (temp > 4)
-                            temp = 0;
-                        game.ChangeCurrentSong((Song)temp);
+                        int nextSong = (int)game.currentSong;
+                        nextSong += 1;
+                        if (nextSong > 4)
+                            nextSong = 0;
+                        game.ChangeCurrentSong((Song)nextSong);
                     }
 
                     // A paused cue still counts as playing, so this branch handles only a stopped
@@ -588,11 +588,11 @@ namespace Distortion_King
             // every frame.
             if (this.playing && currentCue.IsStopped)
             {
-                int temp = (int)game.currentSong;
-                temp++;
-                if (temp > 4)
-                    temp = 0;
-                game.ChangeCurrentSong((Song)temp);
+                int nextSong = (int)game.currentSong;
+                nextSong++;
+                if (nextSong > 4)
+                    nextSong = 0;
+                game.ChangeCurrentSong((Song)nextSong);
                 if (ICanPlaySong(false))
                 {
                     currentCue = Game1.GetSongCue(game.currentSong);

@@ -310,14 +310,14 @@ namespace Distortion_King
             // of NaN is not a reliable value; the check below only clamps negatives. Example: 45
             // of 60 gives 0.75, which is 75.
             float percentage = (float)notesHit / notesThusFar;
-            int tempScore = (int)(percentage * 100.0f);
-            if (tempScore < 0)
+            int percentHit = (int)(percentage * 100.0f);
+            if (percentHit < 0)
             {
                 return 0;
             }
             else
             {
-                return tempScore;
+                return percentHit;
             }
             #endregion
         }
